@@ -395,6 +395,7 @@ public class GUIControllerGP : MonoBehaviour
 		UpdateUpgradeBars("Nitro");
 		UpdateUpgradeBars("Magnet");
 		UpdateUpgradeBars("MultScore");
+		ShopCharacter.instance.StartCoroutine(ShopCharacter.instance.SetUpgradeItemsCost());
 	}
 
 	public void UpdateUpgradeBars(string item)
@@ -402,21 +403,17 @@ public class GUIControllerGP : MonoBehaviour
 		ShopCharacter shop = ShopCharacter.instance;
 		ShopCharacter.CharacterData player = shop.players[shop.GetIndexSelect()];
 		if (item == "Nitro")
-			UpdateUpgradeBar(nitroBar, shopNitroBar, nitroCost, player.nitroLevel, shop.nitroLevels);
+			UpdateUpgradeBar(nitroBar, shopNitroBar, player.nitroLevel, shop.nitroLevels);
 		else if (item == "Magnet")
-			UpdateUpgradeBar(magnetBar, shopMagnetBar, magnetCost, player.magnetLevel, shop.magnetLevels);
+			UpdateUpgradeBar(magnetBar, shopMagnetBar, player.magnetLevel, shop.magnetLevels);
 		else if (item == "MultScore")
-			UpdateUpgradeBar(multScoreBar, shopMultScoreBar, multScoreCost, player.multScoreLevel, shop.multScoreLevels);
+			UpdateUpgradeBar(multScoreBar, shopMultScoreBar, player.multScoreLevel, shop.multScoreLevels);
 	}
 
-	void UpdateUpgradeBar(UILabel bar, UILabel shopBar, UILabel cost, int level, ShopCharacter.ItemData[] levels)
+	void UpdateUpgradeBar(UILabel bar, UILabel shopBar, int level, ShopCharacter.ItemData[] levels)
 	{
 		bar.text = level + "/" + levels.Length;
 		shopBar.text = bar.text;
-		if (level >= levels.Length)
-			cost.text = "MAX";
-		else
-			cost.text = PriceText(levels[level].price, levels[level].priceType);
 	}
 
 	public void UpdateMissions()
