@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
@@ -68,6 +69,37 @@ public class Play : IDisposable
 		Click("MMNext");
 		if (scene.IsOpen("shopPanel")) Click("MMPlay");
 		Wait(GameController.instace.firstPlay ? 13 : 1);
+	}
+
+	// A game whose saved data the setup changed (after the day's reward), started again on it.
+	public static Play With(Action setup, RuntimePlatform platform = RuntimePlatform.WindowsPlayer)
+	{
+		Play play = new Play(platform);
+		play.Click("DoDailyReward");
+		setup();
+		play.Restart(platform);
+		return play;
+	}
+
+	public static string Day(int fromToday)
+	{
+		return DateTime.Now.Date.AddDays(fromToday).ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
+	}
+
+	public static string Printed(Action action)
+	{
+		TextWriter console = Console.Out;
+		StringWriter printed = new StringWriter();
+		Console.SetOut(printed);
+		try { action(); }
+		finally { Console.SetOut(console); }
+		return printed.ToString();
+	}
+
+	// A store answer as the bridge gives it to the app's handler.
+	public static void Answer(AppEventHandler app, string handler, bool success)
+	{
+		typeof(AppEventHandler).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(app, new object[] { success });
 	}
 
 	public void Dispose()

@@ -6,7 +6,7 @@ public class RaceTests
 {
 	static Play Racer(System.Action setup = null)
 	{
-		return Saved.With(() => { GameData.SaveTutorial(false); if (setup != null) setup(); });
+		return Play.With(() => { GameData.SaveTutorial(false); if (setup != null) setup(); });
 	}
 
 	static void Crash(Play play)
@@ -26,7 +26,7 @@ public class RaceTests
 			GameData.SaveUnlockCar(true, 2);
 			GameData.SavePlayerConnected(true);
 			GameData.SaveToDisk();
-			string printed = Saved.Printed(() => play.Restart());
+			string printed = Play.Printed(() => play.Restart());
 			Assert.Contains("analytics session started", printed);
 			Assert.True(Bridge.IsPlayerConnected);
 			Assert.Equal(3, PlayerPrefs.GetInt("Player3CrossVersion"));
@@ -92,7 +92,7 @@ public class RaceTests
 			Assert.Equal("5", play.Label("saveMeCountDown"));
 			play.Wait(2.5f);
 			Assert.Equal("3", play.Label("saveMeCountDown"));
-			string printed = Saved.Printed(() => play.Wait(3));
+			string printed = Play.Printed(() => play.Wait(3));
 			GameAttribute race = GameAttribute.gameAttribute;
 			int score = (int)race.distance;
 			Assert.True(play.IsOpen("scorePanel") && score > 0 && race.coin > 0);
@@ -170,7 +170,7 @@ public class RaceTests
 			Crash(play);
 			play.Wait(6);
 			string score = play.Label("scoreScore");
-			Assert.Contains("beat my " + score + " points", Saved.Printed(() => play.Click("ScoreShare")));
+			Assert.Contains("beat my " + score + " points", Play.Printed(() => play.Click("ScoreShare")));
 			play.Click("GPReplay");
 			play.Click("MMPlay");
 			play.Wait(1);

@@ -18,7 +18,7 @@ public class ShopTests
 			play.Click("MMNext");
 			Assert.True(play.IsOpen("playPanel"));
 		}
-		using (Play play = Saved.With(() => { GameData.SaveTutorial(false); GameData.SaveUnlockCar(true, 1); GameData.SaveNitroLevel(1, 1); }))
+		using (Play play = Play.With(() => { GameData.SaveTutorial(false); GameData.SaveUnlockCar(true, 1); GameData.SaveNitroLevel(1, 1); }))
 		{
 			play.scene.Drag(-30);
 			Assert.Equal("Unlocked", play.Label("carCost"));
@@ -43,7 +43,7 @@ public class ShopTests
 	[Fact]
 	public void BuyingAHorsePaysItsPriceUnlocksAndSavesIt()
 	{
-		using (Play play = Saved.With(() => GameData.SaveCoin(600)))
+		using (Play play = Play.With(() => GameData.SaveCoin(600)))
 		{
 			play.scene.Drag(100);
 			Assert.Equal("500 coins", play.Label("carCost"));
@@ -60,7 +60,7 @@ public class ShopTests
 	[Fact]
 	public void HorsesArePaidInTheirOwnPriceType()
 	{
-		using (Play play = Saved.With(() => { GameData.SaveCoin(1000); GameData.SaveBill(25); }))
+		using (Play play = Play.With(() => { GameData.SaveCoin(1000); GameData.SaveBill(25); }))
 		{
 			play.scene.Drag(-100);
 			play.Click("buyCarButton");
@@ -80,7 +80,7 @@ public class ShopTests
 	[Fact]
 	public void TooFewCoinsOrHorseshoesOfferThePackThatIsEnoughWhenTheStoreIsConnected()
 	{
-		using (Play play = Saved.With(() => { GameData.SaveCoin(100); GameData.SaveBill(5); }))
+		using (Play play = Play.With(() => { GameData.SaveCoin(100); GameData.SaveBill(5); }))
 		{
 			Bridge.IsStoreLoaded = Bridge.IsConnected = true;
 			string asked = null;
@@ -109,10 +109,10 @@ public class ShopTests
 	[Fact]
 	public void TooFewCoinsWithoutTheStoreShowTheNotEnoughMessage()
 	{
-		using (Play play = Saved.With(() => GameData.SaveCoin(100)))
+		using (Play play = Play.With(() => GameData.SaveCoin(100)))
 		{
 			play.scene.Drag(100);
-			string printed = Saved.Printed(() => play.Click("buyCarButton"));
+			string printed = Play.Printed(() => play.Click("buyCarButton"));
 			Assert.Contains("message: Not enough coins - You need 400 more coins.", printed);
 			Assert.Null(Dialog.current);
 			Assert.False(GameData.LoadUnlockCar(1));
@@ -123,7 +123,7 @@ public class ShopTests
 	[Fact]
 	public void AnUpgradeIsPaidAndSavedForTheSelectedHorse()
 	{
-		using (Play play = Saved.With(() => { GameData.SaveTutorial(false); GameData.SaveCoin(150); }))
+		using (Play play = Play.With(() => { GameData.SaveTutorial(false); GameData.SaveCoin(150); }))
 		{
 			play.Click("MMNext");
 			Assert.Equal("100 coins", play.Label("nitroCost"));
@@ -141,7 +141,7 @@ public class ShopTests
 	[Fact]
 	public void UpgradesStopAtTheTopLevel()
 	{
-		using (Play play = Saved.With(() => { GameData.SaveTutorial(false); GameData.SaveCoin(1000); GameData.SaveBill(20); }))
+		using (Play play = Play.With(() => { GameData.SaveTutorial(false); GameData.SaveCoin(1000); GameData.SaveBill(20); }))
 		{
 			play.Click("MMNext");
 			for (int i = 0; i < 3; i++) play.Click("MMUpgradeMagnet");
@@ -157,7 +157,7 @@ public class ShopTests
 	[Fact]
 	public void SingleUseItemsAndTheBoxArePaidCountedAndSaved()
 	{
-		using (Play play = Saved.With(() => { GameData.SaveTutorial(false); GameData.SaveCoin(1000); GameData.SaveBill(5); }))
+		using (Play play = Play.With(() => { GameData.SaveTutorial(false); GameData.SaveCoin(1000); GameData.SaveBill(5); }))
 		{
 			play.Click("MMNext");
 			play.Click("MMShowSingleUseItems");
@@ -188,7 +188,7 @@ public class ShopTests
 	public void SingleUseItemsStopAtTheLimitAlsoFromTheBox()
 	{
 		int max = 0;
-		using (Play play = Saved.With(() => {
+		using (Play play = Play.With(() => {
 			max = GameController.instace.consumibleItemsMax;
 			GameData.SaveTutorial(false); GameData.SaveCoin(5000); GameData.SaveBill(50);
 			GameData.SaveImpulses(max - 1); GameData.SaveShields(max); GameData.SaveFullMultiplys(max); }))
@@ -212,7 +212,7 @@ public class ShopTests
 	[Fact]
 	public void StorePurchasesAnswerUnpaidAndGrantNothing()
 	{
-		using (Play play = Saved.With(() => { GameData.SaveTutorial(false); GameData.SaveCoin(100); }))
+		using (Play play = Play.With(() => { GameData.SaveTutorial(false); GameData.SaveCoin(100); }))
 		{
 			List<string> asked = new List<string>();
 			Bridge.OnTransactionComplete += (state, id, error, paid) => asked.Add(id);
@@ -231,14 +231,14 @@ public class ShopTests
 			play.Click("CloseCoinsAndBills");
 			play.Click("MMBack");
 			play.Click("OpenOptions");
-			Assert.Contains("message: Restore failed", Saved.Printed(() => play.Click("OMRestore")));
+			Assert.Contains("message: Restore failed", Play.Printed(() => play.Click("OMRestore")));
 		}
 	}
 
 	[Fact]
 	public void PaidStoreAnswersGrantTheirProducts()
 	{
-		using (Play play = Saved.With(() => GameData.SaveCoin(100)))
+		using (Play play = Play.With(() => GameData.SaveCoin(100)))
 		{
 			Bridge.OnTransactionComplete("", AppEventHandler.NoAdsId, "", true);
 			Bridge.OnTransactionComplete("", AppEventHandler.DoubleCoinsId, "", true);
@@ -268,10 +268,10 @@ public class ShopTests
 			Bridge.OnTransactionComplete("", AppEventHandler.NoAdsId, "", true);
 			Bridge.OnTransactionComplete("", AppEventHandler.DoubleCoinsId, "", true);
 			AppEventHandler app = Host.objects.Select(o => o.GetComponent<AppEventHandler>()).First(a => a != null);
-			Saved.Answer(app, "OnBillingConnected", true);
+			Play.Answer(app, "OnBillingConnected", true);
 			Assert.Equal("Store error", Message.current.title);
 			Message.current.Close();
-			Saved.Answer(app, "OnRetriveProductsFinised", true);
+			Play.Answer(app, "OnRetriveProductsFinised", true);
 			Assert.False(GameData.LoadNoAds() || GameController.instace.noAds);
 			Assert.False(GameData.LoadCoinsx2() || GameController.instace.coinsx2);
 			Assert.True(GUIControllerGP.instance.noAdsBttShop.isEnabled && GUIControllerGP.instance.coinsx2BttShop.isEnabled);
@@ -290,37 +290,8 @@ public class ShopTests
 		using (Play play = new Play(RuntimePlatform.Android))
 		{
 			play.Click("DoDailyReward");
-			Assert.Contains("message: No video available", Saved.Printed(() => play.Click("MMFreeCoins")));
+			Assert.Contains("message: No video available", Play.Printed(() => play.Click("MMFreeCoins")));
 			Assert.Equal(100, GameData.LoadCoin());
 		}
-	}
-}
-
-static class Saved
-{
-	// A game whose saved data the setup wrote (after the day's reward was taken), started again on it.
-	public static Play With(Action setup)
-	{
-		Play play = new Play();
-		play.Click("DoDailyReward");
-		setup();
-		GameData.SaveToDisk();
-		play.Restart();
-		return play;
-	}
-
-	public static string Printed(Action action)
-	{
-		TextWriter console = Console.Out;
-		StringWriter printed = new StringWriter();
-		Console.SetOut(printed);
-		try { action(); }
-		finally { Console.SetOut(console); }
-		return printed.ToString();
-	}
-
-	public static void Answer(AppEventHandler app, string handler, bool success)
-	{
-		typeof(AppEventHandler).GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(app, new object[] { success });
 	}
 }
