@@ -13,7 +13,6 @@ namespace UnityEngine {
 		public float volume = 1f;
 		public float pitch = 1f;
 		public bool loop;
-		public bool mute;
 		public float maxDistance = 500f;
 		public bool isPlaying { get { return playing && enabled && gameObject != null && gameObject.activeInHierarchy; } }
 		public void Play() { playing = true; }
@@ -101,8 +100,6 @@ namespace UnityEngine {
 		internal static readonly Dictionary<string, float> floats = new Dictionary<string, float>();
 		public static void SetGlobalFloat(string name, float value) { floats[name] = value; }
 		public static void SetGlobalVector(string name, Vector4 value) { vectors[name] = value; }
-		public static float GetGlobalFloat(string name) { return floats.TryGetValue(name, out float f) ? f : 0f; }
-		public static Vector4 GetGlobalVector(string name) { return vectors.TryGetValue(name, out Vector4 v) ? v : Vector4.zero; }
 	}
 
 	public static class RenderSettings {

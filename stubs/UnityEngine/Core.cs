@@ -51,7 +51,6 @@ namespace UnityEngine {
 		public void StopCoroutine(string methodName) { Host.StopRoutines(this, methodName); }
 		public void StopAllCoroutines() { Host.StopRoutines(this, null); }
 		public void Invoke(string methodName, float time) { Host.AddInvoke(this, methodName, time); }
-		public void CancelInvoke() { Host.CancelInvokes(this); }
 	}
 
 	public sealed class GameObject : Object {
@@ -132,7 +131,6 @@ namespace UnityEngine {
 		}
 	}
 
-	public enum Space { World, Self }
 
 	public sealed class Transform : Component, IEnumerable {
 		Transform parentT;
@@ -149,8 +147,6 @@ namespace UnityEngine {
 			if (p != null) p.children.Add(this);
 		}
 
-		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int index) { return children[index]; }
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
 		public Vector3 lossyScale { get { return parentT == null ? localScale : Vector3.Scale(parentT.lossyScale, localScale); } }
@@ -173,9 +169,6 @@ namespace UnityEngine {
 		public Vector3 up { get { return rotation * Vector3.up; } }
 		public Vector3 right { get { return rotation * Vector3.right; } }
 
-		public void Translate(Vector3 translation, Space relativeTo = Space.Self) {
-			position += relativeTo == Space.Self ? rotation * translation : translation;
-		}
 
 		internal bool IsChildOf(Transform other) {
 			for (Transform p = this; p != null; p = p.parentT) if (p == other) return true;

@@ -98,11 +98,10 @@ namespace UnityEngine {
 			for (int i = 0; i < n && !quit; i++) Frame();
 		}
 
-		public static void KeyDown(KeyCode k) { Input.down.Add(k); Input.held.Add(k); }
-		public static void KeyUp(KeyCode k) { Input.up.Add(k); Input.held.Remove(k); }
-		public static void MouseDown(Vector3 p) { Input.mousePosition = p; Input.mouseDown = Input.mouseHeld = true; }
+		public static void KeyUp(KeyCode k) { Input.up.Add(k); }
+		public static void MouseDown(Vector3 p) { Input.mousePosition = p; Input.mouseDown = true; }
 		public static void MouseMove(Vector3 p) { Input.mousePosition = p; }
-		public static void MouseUp() { Input.mouseUp = true; Input.mouseHeld = false; }
+		public static void MouseUp() { Input.mouseUp = true; }
 
 		public static void Send(string message, object arg = null) {
 			foreach (GameObject go in sceneObjects.ToArray())
@@ -197,7 +196,6 @@ namespace UnityEngine {
 			timers.Add(new Timer { owner = owner, name = name, at = Time.now + delay });
 		}
 
-		internal static void CancelInvokes(MonoBehaviour owner) { timers.RemoveAll(t => t.owner == owner); }
 
 		// triggers: enabled BoxColliders of active objects that start to overlap
 

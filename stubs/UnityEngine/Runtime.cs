@@ -16,24 +16,18 @@ namespace UnityEngine {
 	}
 
 	public enum KeyCode {
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		UpArrow = 273, DownArrow, RightArrow, LeftArrow
+		None = 0, Escape = 27
 	}
 
 	public static class Input {
-		internal static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
-		internal static bool mouseHeld, mouseDown, mouseUp;
+		internal static readonly HashSet<KeyCode> up = new HashSet<KeyCode>();
+		internal static bool mouseDown, mouseUp;
 		public static Vector3 mousePosition { get; internal set; }
-		public static bool GetKey(KeyCode key) { return held.Contains(key); }
-		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
-		public static bool GetMouseButton(int button) { return button == 0 && mouseHeld; }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDown; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && mouseUp; }
-		internal static void EndFrame() { down.Clear(); up.Clear(); mouseDown = mouseUp = false; }
-		internal static void Reset() { EndFrame(); held.Clear(); mouseHeld = false; mousePosition = Vector3.zero; }
+		internal static void EndFrame() { up.Clear(); mouseDown = mouseUp = false; }
+		internal static void Reset() { EndFrame(); mousePosition = Vector3.zero; }
 	}
 
 	public static class Screen {
@@ -74,8 +68,6 @@ namespace UnityEngine {
 		public static void SetFloat(string key, float value) { values[key] = value; }
 		public static void SetString(string key, string value) { values[key] = value ?? ""; }
 		public static bool HasKey(string key) { return values.ContainsKey(key); }
-		public static void DeleteKey(string key) { values.Remove(key); }
-		public static void DeleteAll() { values.Clear(); }
 
 		public static void Save() {
 			if (file == null) return;
@@ -119,7 +111,6 @@ namespace UnityEngine {
 	}
 
 	public static class Debug {
-		public static void Log(object message) { Console.WriteLine("[log] " + message); }
 		public static void LogWarning(object message) { Console.WriteLine("[warning] " + message); }
 		public static void LogError(object message) { Console.WriteLine("[error] " + message); }
 	}
