@@ -107,10 +107,12 @@ namespace AlleTro {
 		}
 
 		public static void showHZInterstitialAd(string tag) {
+			Print("interstitial ad " + tag + ": none available");
 			if (InterstitialAdDisplayListenerDelegate != null) InterstitialAdDisplayListenerDelegate("failed", tag);
 		}
 
 		public static void showHZIncentivizedAd(string tag) {
+			Print("video ad " + tag + ": none available");
 			if (IncentivizedAdDisplayListenerDelegate != null) IncentivizedAdDisplayListenerDelegate("failed", tag);
 		}
 
