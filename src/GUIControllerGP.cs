@@ -114,9 +114,6 @@ public class GUIControllerGP : MonoBehaviour
 
 	void Start()
 	{
-		SetTotalCoins(GameData.LoadCoin());
-		SetTotalBills(GameData.LoadBill());
-		SetHighScore(GameData.LoadHighScore());
 		UpdateSoundBtt();
 		if (GameData.LoadNoAds())
 			ShowPurchased(noAdsShop, noAdsBuyCoins, noAdsBttShop, noAdsBttBuyCoins);
@@ -126,7 +123,7 @@ public class GUIControllerGP : MonoBehaviour
 		scoreAdd.text = "";
 		itemUsed.text = "";
 
-		InitialScreen(true);
+		ShowGuiMM(true);
 
 		if (AppEventHandler.FirstTimeNewVersion())
 		{
@@ -277,7 +274,7 @@ public class GUIControllerGP : MonoBehaviour
 	{
 		DailyMission mission = DailyMission.instance;
 		dailyMissionText.text = mission.description;
-		dailyMissionProgress.text = (int)Mathf.Min(mission.GetProgress(), mission.goal) + "/" + (int)mission.goal;
+		dailyMissionProgress.text = (int)mission.GetProgress() + "/" + (int)mission.goal;
 		dailyMissionReward.text = "+" + PriceText(mission.reward, ShopCharacter.PriceType.Coin);
 		UpdateDailyMissionRewardAlert();
 		dailyMissionPanel.SetActive(true);
