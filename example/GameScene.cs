@@ -27,7 +27,7 @@ public class GameScene
 
 	// The other buttons, named after their GUICallbacks.OnClickX handler, on the screens that hold them.
 	static readonly Dictionary<string, string> screens = new Dictionary<string, string> {
-		{"initialPanel", "MMNext MMFreeCoins MMTestButtonSound MMTestButtonGUI MMCrossPromotionUp MMCrossPromotionDown OpenMissions OpenDailyMission OpenOptions OpenCoinsAndBills"},
+		{"initialPanel", "MMNext MMTestButtonSound MMTestButtonGUI MMCrossPromotionUp MMCrossPromotionDown OpenMissions OpenDailyMission OpenOptions OpenCoinsAndBills"},
 		{"shopPanel", "MMBack MMPlay MMShowUpgradeItems MMShowSingleUseItems MMUpgradeNitro MMUpgradeMagnet MMUpgradeMultScore MMBuyBox MMBuyImpulse MMBuyShield MMBuyFullMultiply MMFreeCoins OpenCoinsAndBills"},
 		{"coinsAndBillsPanel", "CloseCoinsAndBills"},
 		{"optionsPanel", "CloseOptions MMSound MMChangeLanguage OMLeaderboard OMRateUs OMSendFeedback OMRestore"},
@@ -228,8 +228,12 @@ public class GameScene
 		platform.transform.localPosition = new Vector3(0, 2, 10);
 		foreach (Transform child in ramps.transform) child.gameObject.AddComponent<BoxCollider>().size = new Vector3(4, 1, 8);
 		Add<Animator>("JumpingBuilding").gameObject.AddComponent<RandomJumpingBuilding>();
-		Add<ParticleSystem>("SmokeBuilding").gameObject.AddComponent<RandomParticleSystemBuilding>();
-		Add<ParticleEmitter>("LightsBuilding").gameObject.AddComponent<RandomParticlesBuilding>();
+		ParticleSystem smoke = Add<ParticleSystem>("SmokeBuilding");
+		smoke.enableEmission = false;
+		smoke.gameObject.AddComponent<RandomParticleSystemBuilding>();
+		ParticleEmitter lights = Add<ParticleEmitter>("LightsBuilding");
+		lights.enabled = false;
+		lights.gameObject.AddComponent<RandomParticlesBuilding>();
 		Add<Animator>("Radar").gameObject.AddComponent<RadarAnimation>();
 		Add<SetFPS>("SetFPS").fpsTarget = 30;
 		Add<PointSelection>("Point").color = Color.white;

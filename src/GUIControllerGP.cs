@@ -149,7 +149,7 @@ public class GUIControllerGP : MonoBehaviour
 
 	void Update()
 	{
-		if (playPanel.activeSelf && GameAttribute.gameAttribute != null)
+		if (playPanel.activeSelf && GameAttribute.gameAttribute != null && GameAttribute.gameAttribute.isPlaying)
 		{
 			score.text = ((int)GameAttribute.gameAttribute.distance).ToString();
 			coins.text = GameAttribute.gameAttribute.coin.ToString();
@@ -458,6 +458,7 @@ public class GUIControllerGP : MonoBehaviour
 		cameraScore.SetActive(false);
 		scoreAdd.text = "";
 		itemUsed.text = "";
+		score.text = coins.text = bills.text = "";
 		playPanel.SetActive(true);
 
 		ShopCharacter.instance.StartAnimation();

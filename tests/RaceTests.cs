@@ -173,6 +173,7 @@ public class RaceTests
 			Assert.Contains("beat my " + score + " points", Play.Printed(() => play.Click("ScoreShare")));
 			play.Click("GPReplay");
 			play.Click("MMPlay");
+			Assert.True(play.IsOpen("playPanel") && play.Label("score") == "" && play.Label("coins") == "");
 			play.Wait(1);
 			Assert.True(play.IsOpen("playPanel") && GameAttribute.gameAttribute.isPlaying);
 			Assert.Equal("Thunder", GameController.instace.GetPlayerController().name);

@@ -281,15 +281,16 @@ public class ShopTests
 	[Fact]
 	public void FreeCoinsComeAtOnceOffPhonesAndAskForAVideoOnPhones()
 	{
-		using (Play play = new Play())
+		using (Play play = Play.With(() => GameData.SaveTutorial(false)))
 		{
-			play.Click("DoDailyReward");
+			Assert.False(play.scene.Click("MMFreeCoins"));
+			play.Click("MMNext");
 			play.Click("MMFreeCoins");
 			Assert.Equal("150", play.Label("totalCoins"));
 		}
-		using (Play play = new Play(RuntimePlatform.Android))
+		using (Play play = Play.With(() => GameData.SaveTutorial(false), RuntimePlatform.Android))
 		{
-			play.Click("DoDailyReward");
+			play.Click("MMNext");
 			Assert.Contains("message: No video available", Play.Printed(() => play.Click("MMFreeCoins")));
 			Assert.Equal(100, GameData.LoadCoin());
 		}
