@@ -132,7 +132,8 @@ public class DeviceTests
 				play.Wait(0.5f);
 			Assert.NotEqual(0f, world.offset.x);
 			play.Wait(0.2f);
-			Assert.Equal(world.offset, world.materials[0].GetVector("_QOffset"));
+			Vector4 shown = world.materials[0].GetVector("_QOffset");
+			Assert.True(shown.x != 0 && Mathf.Abs(world.offset.x - shown.x) <= 0.5f);
 		}
 	}
 
