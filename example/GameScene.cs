@@ -172,7 +172,9 @@ public class GameScene
 		shop.sidewalksBehind = world[0];
 		shop.buildingsBehind = world[1];
 
-		// The track: three patterns of coins, a horseshoe, a barricade and a police car
+		// The track: three patterns in three lanes (x -2, 0, 2), each obstacle in the middle lane. Coins, a horseshoe and a
+		// ramp over an obstacle; a magnet, coins in the left lane, a score multiplier and a barricade; coins in the right
+		// lane, a horseshoe and a police car.
 		PatternSystem patternSystem = Add<PatternSystem>("PatternSystem");
 		patternSystem.transform.position = new Vector3(0, 0, 30);
 		patternSystem.patterns = new GameObject[3];
@@ -180,9 +182,27 @@ public class GameScene
 		{
 			Transform pattern = Make("Pattern" + i, patternSystem.transform).transform;
 			patternSystem.patterns[i] = pattern.gameObject;
-			for (int c = 0; c < 5; c++) Put(pattern, global::Item.TypeItem.Coin, 0, 5 + c * 4);
-			Put(pattern, global::Item.TypeItem.Bill, 0, 28);
+			for (int c = 0; c < 5; c++) Put(pattern, global::Item.TypeItem.Coin, i == 0 ? 0 : i == 1 ? -2 : 2, 5 + c * 4);
+			Put(pattern, i == 1 ? global::Item.TypeItem.Multiply : global::Item.TypeItem.Bill, 0, 28);
 		}
+		Transform ramps = Make("Ramps", patternSystem.patterns[0].transform).transform;
+		ramps.localPosition = new Vector3(0, 0, 30);
+		Ramp ground = Add<Ramp>("GroundRamp", ramps);
+		ground.groundRamp = true;
+		ground.transform.localRotation = Quaternion.Euler(-20, 0, 0);
+		Ramp platform = Add<Ramp>("Platform", ramps);
+		platform.groundPlatform = true;
+		platform.transform.localPosition = new Vector3(0, 2, 10);
+		foreach (Ramp part in new[] { ground, platform }) part.gameObject.AddComponent<BoxCollider>().size = new Vector3(4, 1, 8);
+		Ramp start = Add<Ramp>("RampStart", ramps);
+		start.ini = true;
+		start.transform.localPosition = new Vector3(0, 1, 0);
+		Ramp end = Add<Ramp>("RampEnd", ramps);
+		end.fin = true;
+		end.transform.localPosition = new Vector3(0, 3.5f, 14);
+		foreach (Ramp marker in new[] { start, end }) marker.gameObject.AddComponent<BoxCollider>();
+		Put(ramps, global::Item.TypeItem.Obstacle, 0, 10);
+		Put(patternSystem.patterns[1].transform, global::Item.TypeItem.Magnet, 0, 2);
 		Put(patternSystem.patterns[1].transform, global::Item.TypeItem.Obstacle_Barricade, 0, 40);
 		GameObject patrol = PoliceCar("PatrolCar", patternSystem.patterns[2].transform);
 		patrol.transform.localPosition = new Vector3(0, 0, 45);
@@ -218,15 +238,6 @@ public class GameScene
 		setting.dayDuration = 20;
 
 		// Decorations
-		GameObject ramps = Make("Ramps");
-		Add<Ramp>("RampStart", ramps.transform).ini = true;
-		Ramp ground = Add<Ramp>("GroundRamp", ramps.transform);
-		ground.groundRamp = true;
-		ground.transform.localRotation = Quaternion.Euler(-20, 0, 0);
-		Ramp platform = Add<Ramp>("Platform", ramps.transform);
-		platform.groundPlatform = true;
-		platform.transform.localPosition = new Vector3(0, 2, 10);
-		foreach (Transform child in ramps.transform) child.gameObject.AddComponent<BoxCollider>().size = new Vector3(4, 1, 8);
 		Add<Animator>("JumpingBuilding").gameObject.AddComponent<RandomJumpingBuilding>();
 		ParticleSystem smoke = Add<ParticleSystem>("SmokeBuilding");
 		smoke.enableEmission = false;

@@ -8,6 +8,16 @@ public class Controller : MonoBehaviour {
 	public float impulseSpeed = 5f;
 	public float shieldTime = 10f;
 	public float animatorSpeed = 1f;
+	public float laneWidth = 2f;
+	public int lanes = 3;
+	public float laneChangeSpeed = 10f;
+	public float sideHitSlow = 3f;
+	public float magnetTime = 5f;
+	public float magnetTimePerLevel = 2f;
+	public float magnetRadius = 3f;
+	public float multiplyTime = 5f;
+	public float multiplyTimePerLevel = 2f;
+	public float multiplyValue = 2f;
 
 	[HideInInspector]
 	public float timeJump, timeMagnet, timeMultiply, timeSprint, timeImpulse;
@@ -16,6 +26,11 @@ public class Controller : MonoBehaviour {
 	private bool shield;
 	private bool fullMultiply;
 	private Collider tunnel;
+	private int lane, laneFrom;
+	private bool swiping;
+	private Vector3 swipeFrom;
+	private Ramp rampUp;
+	private float groundY;
 
 	void Update() {
 		GameAttribute ga = GameAttribute.gameAttribute;
@@ -23,6 +38,7 @@ public class Controller : MonoBehaviour {
 			return;
 		}
 		float dt = Time.deltaTime;
+		bool landing = timeJump > 0 && timeJump <= dt;
 		timeJump = Mathf.Max(0, timeJump - dt);
 		timeMagnet = Mathf.Max(0, timeMagnet - dt);
 		timeMultiply = Mathf.Max(0, timeMultiply - dt);
@@ -38,18 +54,85 @@ public class Controller : MonoBehaviour {
 			shield = timeShield > 0;
 		}
 
-		ga.speed = ga.GetSpeedWithoutEffects() + (IsImpulseActive() ? impulseSpeed : 0);
+		if (ga.sideHitCounterReset <= 0 && !ga.SideHitRestored()) {
+			ga.RestoreSideHit();
+		}
+		Swipe();
+
+		float speedBefore = ga.GetSpeedWithoutEffects();
 		float metres = ga.speed * dt;
-		transform.position += Vector3.forward * metres;
+		Vector3 pos = transform.position + transform.forward * metres;
+		pos.x = Mathf.MoveTowards(pos.x, lane * laneWidth, laneChangeSpeed * dt);
+		if (rampUp != null && pos.y >= rampUp.GetPlatformHeight()) {
+			pos.y = rampUp.GetPlatformHeight();
+			rampUp = null;
+			transform.rotation = Quaternion.identity;
+		}
+		if (landing) {
+			pos.y = groundY;
+			transform.rotation = Quaternion.identity;
+		}
+		transform.position = pos;
+		ga.speed += ga.GetSpeedWithoutEffects() - speedBefore;
 		ga.ScoreAdd(metres, "");
+
+		if (timeMagnet > 0) {
+			foreach (GameObject pattern in PatternSystem.instance.patterns) {
+				foreach (Item item in pattern.GetComponentsInChildren<Item>()) {
+					if (item.typeItem == Item.TypeItem.Coin && Vector3.Distance(item.transform.position, pos) <= magnetRadius) {
+						Touch(item, null);
+					}
+				}
+			}
+		}
+	}
+
+	// a mouse drag past 40 px moves the horse one lane left or right
+	void Swipe() {
+		if (Input.GetMouseButtonDown(0)) {
+			swipeFrom = Input.mousePosition;
+			swiping = true;
+		}
+		float dx = Input.mousePosition.x - swipeFrom.x;
+		if (swiping && Mathf.Abs(dx) > 40) {
+			int to = lane + (dx < 0 ? -1 : 1);
+			if (Mathf.Abs(to) <= (lanes - 1) / 2) {
+				laneFrom = lane;
+				lane = to;
+			}
+			swiping = false;
+		}
+		if (Input.GetMouseButtonUp(0)) {
+			swiping = false;
+		}
+	}
+
+	bool IsChangingLane() {
+		return transform.position.x != lane * laneWidth;
 	}
 
 	void OnTriggerEnter(Collider other) {
 		GameAttribute ga = GameAttribute.gameAttribute;
-		Item item = other.GetComponentInParent<Item>();
-		if (!enabled || item == null || !ga.isPlaying || ga.life <= 0) {
+		if (!enabled || !ga.isPlaying || ga.life <= 0) {
 			return;
 		}
+		Ramp ramp = other.GetComponent<Ramp>();
+		if (ramp != null && ramp.ini && ramp.PlatformAfterRamp()) {
+			groundY = transform.position.y;
+			rampUp = ramp;
+			transform.rotation = ramp.GetRampRot();
+		} else if (ramp != null && ramp.fin && ramp.PlatformAfterRamp() && transform.position.y >= ramp.GetPlatformHeight()) {
+			transform.rotation = ramp.GetRampInvRot();
+			timeJump = (transform.position.y - groundY) / (-transform.forward.y * ga.speed);
+		}
+		Item item = other.GetComponentInParent<Item>();
+		if (item != null) {
+			Touch(item, other);
+		}
+	}
+
+	void Touch(Item item, Collider other) {
+		GameAttribute ga = GameAttribute.gameAttribute;
 		switch (item.typeItem) {
 		case Item.TypeItem.Coin:
 			ga.coin++;
@@ -60,6 +143,15 @@ public class Controller : MonoBehaviour {
 			ga.bill++;
 			item.gameObject.SetActive(false);
 			SoundManager.instance.PlayingSound("Bill", false, transform.position);
+			break;
+		case Item.TypeItem.Magnet:
+			timeMagnet = magnetTime + magnetTimePerLevel * GameData.LoadMagnetLevel(ShopCharacter.instance.GetSelectedPlayer());
+			item.gameObject.SetActive(false);
+			break;
+		case Item.TypeItem.Multiply:
+			timeMultiply = multiplyTime + multiplyTimePerLevel * GameData.LoadMultScoreLevel(ShopCharacter.instance.GetSelectedPlayer());
+			ga.multiplyValue = multiplyValue;
+			item.gameObject.SetActive(false);
 			break;
 		case Item.TypeItem.Tunnel:
 			tunnel = other;
@@ -75,12 +167,23 @@ public class Controller : MonoBehaviour {
 		if (ga.ageless) {
 			return;
 		}
-		if (shield) {
+		if (IsChangingLane()) {
+			// a side hit: back to the lane it came from, slower while the police car closes in; the last one is caught
+			lane = laneFrom;
+			ga.sideHit -= 1;
+			if (ga.sideHit > 0) {
+				ga.speed -= sideHitSlow;
+				ga.StartSideHitCounter(sideHitSlow, false);
+				return;
+			}
+			ga.life = 0;
+		} else if (shield) {
 			shield = false;
 			timeShield = 0;
 			return;
+		} else {
+			ga.life -= 1;
 		}
-		ga.life -= 1;
 		ga.ActiveShakeCamera();
 		SoundManager.instance.PlayingSound("Crash", false, transform.position);
 		if (ga.life <= 0) {
@@ -92,6 +195,7 @@ public class Controller : MonoBehaviour {
 	public void Impulse() {
 		timeImpulse = impulseTime + impulseTimePerLevel * GameData.LoadNitroLevel(ShopCharacter.instance.GetSelectedPlayer());
 		GameAttribute.gameAttribute.ageless = true;
+		GameAttribute.gameAttribute.speed += impulseSpeed;
 		particles.PlayNitro();
 		SoundManager.instance.PlayNitro();
 	}
@@ -99,6 +203,7 @@ public class Controller : MonoBehaviour {
 	void EndImpulse() {
 		timeImpulse = 0;
 		GameAttribute.gameAttribute.ageless = false;
+		GameAttribute.gameAttribute.speed -= impulseSpeed;
 		particles.DisableAll();
 		SoundManager.instance.StartCoroutine(SoundManager.instance.StopNitro());
 	}
@@ -144,6 +249,8 @@ public class Controller : MonoBehaviour {
 		timeShield = 0;
 		timeImpulse = 0;
 		tunnel = null;
+		lane = laneFrom = 0;
+		rampUp = null;
 		GameAttribute.gameAttribute.ageless = false;
 	}
 

@@ -6,13 +6,6 @@ using Xunit;
 
 public class DeviceTests
 {
-	static GameObject Find(string name)
-	{
-		foreach (GameObject go in Host.objects)
-			if (go.name == name) return go;
-		return null;
-	}
-
 	[Fact]
 	public void PhoneShowsInterstitialsOnTheMenuAnswersAdsAndSchedulesNotifications()
 	{
@@ -82,10 +75,10 @@ public class DeviceTests
 			Assert.Equal(640, root.manualHeight);
 			Assert.Equal(UIRoot.Scaling.Constrained, root.scalingStyle);
 			Assert.Equal(28, play.scene.Label("totalCoins").fontSize);
-			UIStretch bar = Find("TopBar").GetComponent<UIStretch>();
+			UIStretch bar = Play.Find("TopBar").GetComponent<UIStretch>();
 			Assert.Equal(new Vector2(1f, 0.15f), bar.relativeSize);
 			Assert.Equal(96, bar.GetComponent<UIWidget>().height);
-			Assert.Equal(960, Find("Background").GetComponent<UITexture>().mainTexture.width);
+			Assert.Equal(960, Play.Find("Background").GetComponent<UITexture>().mainTexture.width);
 		}
 	}
 
@@ -95,7 +88,7 @@ public class DeviceTests
 		using (Play play = new Play(RuntimePlatform.WindowsPlayer, 1024, 768))
 		{
 			Assert.Equal("iPad", GUIResolution.instance.GetDevice().name);
-			Assert.Equal(1024, Find("Background").GetComponent<UITexture>().mainTexture.width);
+			Assert.Equal(1024, Play.Find("Background").GetComponent<UITexture>().mainTexture.width);
 		}
 		using (Play play = new Play(RuntimePlatform.WindowsPlayer, 2048, 1536))
 		{
@@ -107,8 +100,8 @@ public class DeviceTests
 			Assert.Equal("iPhone5", GUIResolution.instance.GetDevice().name);
 			Assert.Equal(640, ((UIRoot)Resources.FindObjectsOfTypeAll(typeof(UIRoot))[0]).manualHeight);
 			Assert.Equal(32, play.scene.Label("totalCoins").fontSize);
-			Assert.Equal(new Vector2(1f, 0.12f), Find("TopBar").GetComponent<UIStretch>().relativeSize);
-			Assert.Equal(1136, Find("Background").GetComponent<UITexture>().mainTexture.width);
+			Assert.Equal(new Vector2(1f, 0.12f), Play.Find("TopBar").GetComponent<UIStretch>().relativeSize);
+			Assert.Equal(1136, Play.Find("Background").GetComponent<UITexture>().mainTexture.width);
 		}
 	}
 
@@ -123,7 +116,7 @@ public class DeviceTests
 			play.Race();
 			GameObject police = GameController.instace.GetEnemyFollowController().gameObject;
 			Assert.True(police.GetComponent<AudioSource>().isPlaying);
-			Assert.False(Find("PatrolCar").GetComponent<AudioSource>().isPlaying);
+			Assert.False(Play.Find("PatrolCar").GetComponent<AudioSource>().isPlaying);
 			float flare = 0;
 			for (int i = 0; i < 30; i++, play.Wait(1f / 30))
 				flare = Mathf.Max(flare, police.GetComponent<PoliceSiren>().blueLight.GetComponent<LensFlare>().brightness);
@@ -166,10 +159,10 @@ public class DeviceTests
 		using (Play play = new Play())
 		{
 			Assert.Equal(30, Application.targetFrameRate);
-			Ramp start = Find("RampStart").GetComponent<Ramp>();
-			Transform ground = Find("GroundRamp").transform;
+			Ramp start = Play.Find("RampStart").GetComponent<Ramp>();
+			Transform ground = Play.Find("GroundRamp").transform;
 			Assert.Same(ground, start.GetRamp());
-			Assert.Same(Find("Platform").transform, start.GetPlatform());
+			Assert.Same(Play.Find("Platform").transform, start.GetPlatform());
 			Assert.True(start.PlatformAfterRamp());
 			Assert.False(start.MultiplePlatformAfterRamp());
 			Assert.Equal(2.5f, start.GetPlatformHeight(), 3);

@@ -81,6 +81,13 @@ public class Play : IDisposable
 		return play;
 	}
 
+	public static GameObject Find(string name)
+	{
+		foreach (GameObject go in Host.objects)
+			if (go.name == name) return go;
+		return null;
+	}
+
 	public static string Day(int fromToday)
 	{
 		return DateTime.Now.Date.AddDays(fromToday).ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);

@@ -15,6 +15,116 @@ public class RaceTests
 		Assert.True(play.IsOpen("saveMePanel"));
 	}
 
+	// Waits, a frame at a time, until the condition holds (at most the given seconds of game time).
+	static void Until(Play play, System.Func<bool> condition, float seconds = 30)
+	{
+		for (int i = 0; i < seconds * 30 && !condition(); i++) play.Wait(1f / 30);
+		Assert.True(condition());
+	}
+
+	// From the right lane, a swipe left into the next obstacle of the middle lane as it comes alongside.
+	static void SideHit(Play play, Controller horse)
+	{
+		Transform next = null;
+		foreach (GameObject pattern in PatternSystem.instance.patterns)
+			foreach (Item item in pattern.GetComponentsInChildren<Item>())
+				if (item.IsObstacle() && item.transform.position.z > horse.transform.position.z + 2 && (next == null || item.transform.position.z < next.position.z))
+					next = item.transform;
+		Until(play, () => next.position.z - horse.transform.position.z <= 1.5f);
+		play.scene.Drag(-100);
+	}
+
+	[Fact]
+	public void SwipesChangeLaneSoTheBarricadeIsPassed()
+	{
+		using (Play play = Racer())
+		{
+			play.Race();
+			Controller horse = GameController.instace.GetPlayerController();
+			play.scene.Drag(100);
+			play.Wait(0.5f);
+			Assert.Equal(2f, horse.transform.position.x);
+			play.scene.Drag(100);
+			play.Wait(0.5f);
+			Assert.Equal(2f, horse.transform.position.x);
+			float barricade = Play.Find("Obstacle_Barricade").transform.position.z;
+			Until(play, () => horse.transform.position.z > barricade + 5);
+			Assert.True(GameAttribute.gameAttribute.life > 0 && play.IsOpen("playPanel"));
+			play.scene.Drag(-100);
+			play.scene.Drag(-100);
+			play.Wait(0.5f);
+			Assert.Equal(-2f, horse.transform.position.x);
+		}
+	}
+
+	[Fact]
+	public void SideHitsSlowTheHorseBringThePoliceAndASecondBeforeTheCounterEndsIsCaught()
+	{
+		using (Play play = Racer())
+		{
+			play.Race();
+			GameAttribute race = GameAttribute.gameAttribute;
+			Controller horse = GameController.instace.GetPlayerController();
+			Transform police = GameController.instace.GetEnemyFollowController().transform;
+			play.scene.Drag(100);
+			Until(play, () => race.SideHitRestored());
+			SideHit(play, horse);
+			float speed = race.speed, gap = horse.transform.position.z - police.position.z;
+			play.Wait(0.5f);
+			Assert.Equal(2f, horse.transform.position.x);
+			Assert.Equal(race.sideHitMax - 1, race.sideHit);
+			Assert.True(race.speed < speed - 2);
+			play.Wait(2);
+			Assert.True(horse.transform.position.z - police.position.z < gap);
+			Until(play, () => race.SideHitRestored());
+			Assert.True(race.speed > speed);
+			SideHit(play, horse);
+			play.Wait(0.5f);
+			Assert.True(play.IsOpen("playPanel") && race.life > 0);
+			SideHit(play, horse);
+			play.Wait(0.5f);
+			Assert.True(play.IsOpen("saveMePanel"));
+		}
+	}
+
+	[Fact]
+	public void UpgradedMagnetTakesCoinsOffTheLaneAndMultiplierDoublesTheScoreLonger()
+	{
+		using (Play play = Racer(() => { GameData.SaveMagnetLevel(2, 0); GameData.SaveMultScoreLevel(1, 0); }))
+		{
+			play.Race();
+			GameAttribute race = GameAttribute.gameAttribute;
+			Controller horse = GameController.instace.GetPlayerController();
+			Until(play, () => horse.timeMagnet > 0);
+			Assert.True(horse.timeMagnet > horse.magnetTime + horse.magnetTimePerLevel);
+			int coins = race.coin;
+			Until(play, () => horse.timeMultiply > 0);
+			Assert.Equal(coins + 5, race.coin);
+			Assert.Equal(0f, horse.transform.position.x);
+			Assert.True(horse.timeMultiply > horse.multiplyTime);
+			float z = horse.transform.position.z, score = race.distance;
+			play.Wait(1f / 30);
+			Assert.Equal(2 * (horse.transform.position.z - z), race.distance - score, 3);
+		}
+	}
+
+	[Fact]
+	public void RampCarriesTheHorseOverItsObstacle()
+	{
+		using (Play play = Racer())
+		{
+			play.Race();
+			Controller horse = GameController.instace.GetPlayerController();
+			float obstacle = Play.Find("Obstacle").transform.position.z;
+			Until(play, () => horse.transform.position.z > obstacle);
+			Assert.Equal(Play.Find("Platform").GetComponent<Ramp>().GetPlatformHeight(), horse.transform.position.y);
+			Until(play, () => horse.timeJump > 0);
+			Until(play, () => horse.timeJump == 0);
+			Assert.Equal(0.1f, horse.transform.position.y);
+			Assert.True(GameAttribute.gameAttribute.life > 0 && play.IsOpen("playPanel"));
+		}
+	}
+
 	[Fact]
 	public void StartMigratesOldHorsesJoinsTheStoreAndRestoresSignIn()
 	{
