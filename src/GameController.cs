@@ -94,8 +94,7 @@ public class GameController : MonoBehaviour {
 	public void StartPlaying() {
 		int selected = ShopCharacter.instance.GetSelectedPlayer();
 		Controller player = GetPlayerController();
-		player.transform.localPosition = ShopCharacter.instance.GetIniPlayerPos(selected);
-		player.transform.localRotation = ShopCharacter.instance.GetIniPlayerRot();
+		player.Reset();
 		player.GetComponent<BoxCollider>().enabled = true;
 		player.enabled = true;
 		runStartZ = player.transform.position.z;

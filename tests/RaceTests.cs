@@ -11,8 +11,7 @@ public class RaceTests
 
 	static void Crash(Play play)
 	{
-		for (int i = 0; i < 60 && !play.IsOpen("saveMePanel"); i++) play.Wait(0.5f);
-		Assert.True(play.IsOpen("saveMePanel"));
+		Until(play, () => play.IsOpen("saveMePanel"));
 	}
 
 	// Waits, a frame at a time, until the condition holds (at most the given seconds of game time).
