@@ -476,7 +476,11 @@ public class AppEventHandler: MonoBehaviour
 	
 	public void OnGameCenterAuth(bool resultIsSucceeded)
 	{
-		GameData.SavePlayerConnected(true);
+		GameData.SavePlayerConnected(resultIsSucceeded);
+		if (!resultIsSucceeded)
+		{
+			return;
+		}
 		
 		if(GameData.LoadShowingLeaderboard())
 		{

@@ -25,9 +25,9 @@ public class GUIStretch: MonoBehaviour {
              PatternSystem.instance.GetLoadingComplete()) && once == false) {
             once = true;
             if (stretchRunOnlyOnce) {
-                stretch.runOnlyOnce = false;
-            } else {
                 stretch.runOnlyOnce = true;
+            } else {
+                stretch.runOnlyOnce = false;
             }
             if (anchor != null) {
                 anchor.runOnlyOnce = anchorOnce;

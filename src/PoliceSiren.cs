@@ -72,8 +72,10 @@ public class PoliceSiren : MonoBehaviour {
 				sirena.Play ();
 			} else {
 				if ( IsEnemyRandom() && !enemyRandom.IsRunning() ) { //En mundo random bajamos el tono de la sirena cuando el enemigo esta parado
-					sirena.pitch = - 0.5f;
-				} 
+					sirena.pitch = 0.5f;
+				} else {
+					sirena.pitch = 1f;
+				}
 			}
 
 			if (blueOn) {

@@ -52,14 +52,14 @@ public class Ramp : MonoBehaviour {
 		if (box == null){
 			box = GetComponent<BoxCollider> ();
 		}
-		return new Vector3 (box.center.x * this.transform.localScale.x, box.center.y * this.transform.localScale.y, box.center.z * this.transform.localScale.z);
+		return new Vector3 (box.center.x * box.transform.localScale.x, box.center.y * box.transform.localScale.y, box.center.z * box.transform.localScale.z);
 	}
 	
 	private Vector3 GetBoxSize(BoxCollider box = null){
 		if (box == null){
 			box = GetComponent<BoxCollider> ();
 		}
-		return new Vector3 (box.size.x * this.transform.localScale.x, box.size.y * this.transform.localScale.y, box.size.z * this.transform.localScale.z);
+		return new Vector3 (box.size.x * box.transform.localScale.x, box.size.y * box.transform.localScale.y, box.size.z * box.transform.localScale.z);
 	}
 
 	public Vector3 GetBoxMax(BoxCollider box = null){

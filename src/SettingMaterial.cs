@@ -100,7 +100,7 @@ public class SettingMaterial : MonoBehaviour {
             if (GameAttribute.gameAttribute != null && !GameAttribute.gameAttribute.pause && GameAttribute.gameAttribute.isPlaying && GameAttribute.gameAttribute.life > 0)
             {
 				if (Mathf.Abs(offset.x - maxOffsetX * dir) < 5 && Random.Range(0f, 100f) < changeOffsetXOdds) {
-					dir = Random.Range(-1f, 2f);
+					dir = Random.Range(-1, 2);
 				}
 				float newDir = maxOffsetX * dir;
 				if (offset.x + inc < newDir) {
@@ -136,7 +136,7 @@ public class SettingMaterial : MonoBehaviour {
 		brightness = brightnessIni;
 		float fogDif = fogIniR - RenderSettings.fogColor.r;
 		RenderSettings.fogColor = new Color(RenderSettings.fogColor.r + fogDif, RenderSettings.fogColor.g + fogDif, RenderSettings.fogColor.b + fogDif);
-		clouds.startColor = new Color(255, 255, 255, cloudsAlpha);
+		clouds.startColor = new Color(1, 1, 1, cloudsAlpha);
 		nightTime = Time.time + dayDuration;
 		dayTime = -1f;
 		GameController.instace.rainParticles.SetActive(false);

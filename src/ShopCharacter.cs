@@ -83,6 +83,7 @@ public class ShopCharacter : MonoBehaviour
 	bool enemyAnim = false;
 	float idleVolume;
 	float deltaIdleVolume = 0.02f;
+	Coroutine[] idleFades;
 
 	//CAMERA
 	bool camSpring = true;
@@ -204,6 +205,7 @@ public class ShopCharacter : MonoBehaviour
 		}
 
 		idleVolume = players[0].player.GetComponent<AudioSource>().volume;
+		idleFades = new Coroutine[players.Length];
 	}
 
 	void Start()
@@ -313,13 +315,17 @@ public class ShopCharacter : MonoBehaviour
 	{
 		for(int i=0; i<players.Length; i++)
 		{
+			if (idleFades[i] != null)
+			{
+				StopCoroutine(idleFades[i]);
+			}
 			if (i == indexSelect)
 			{
-				StartCoroutine(IdleSoundOn(i));
+				idleFades[i] = StartCoroutine(IdleSoundOn(i));
 			}
 			else
 			{
-				StartCoroutine(IdleSoundOff(i));
+				idleFades[i] = StartCoroutine(IdleSoundOff(i));
 			}
 		}
 	}
@@ -327,9 +333,12 @@ public class ShopCharacter : MonoBehaviour
 	IEnumerator IdleSoundOn(int nplayer)
 	{
 		AudioSource idle = players[nplayer].player.GetComponent<AudioSource>();
-		if (idle.enabled == false && playIdleSoundInStarterPlatform)
+		if ((idle.enabled == false || idle.volume < idleVolume) && playIdleSoundInStarterPlatform)
 		{
-			idle.volume = 0f;
+			if (idle.enabled == false)
+			{
+				idle.volume = 0f;
+			}
 			idle.enabled = true;
 			while (idle.volume < idleVolume)
 			{

@@ -147,6 +147,7 @@ public class DeviceTests
 			Assert.True(SoundManager.instance.rainSound.isPlaying);
 			Assert.True(RenderSettings.skybox.GetFloat("_Blend") > 0.4f);
 			Assert.True(world.materials[0].GetFloat("_Brightness") <= world.brightnessMin);
+			Assert.True(GameController.instace.cloudParticles.particleSystem.startColor.r < 0.9f);
 			play.Wait(30);
 			Assert.False(world.IsNight() || rain.activeSelf);
 			Assert.False(SoundManager.instance.rainSound.isPlaying);
@@ -166,6 +167,8 @@ public class DeviceTests
 			Assert.True(start.PlatformAfterRamp());
 			Assert.False(start.MultiplePlatformAfterRamp());
 			Assert.Equal(2.5f, start.GetPlatformHeight(), 3);
+			start.GetPlatform().localScale = new Vector3(1, 2, 1);
+			Assert.Equal(3f, start.GetPlatformHeight(), 3);
 			Assert.True((ground.forward - start.GetRampRot() * Vector3.forward).magnitude < 0.001f);
 			Vector3 down = start.GetRampInvRot() * Vector3.forward;
 			Assert.Equal(-ground.forward.y, down.y, 3);

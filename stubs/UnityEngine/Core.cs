@@ -49,6 +49,7 @@ namespace UnityEngine {
 			return Host.StartRoutine(this, (IEnumerator)Host.InvokeMethod(m, this, null), methodName);
 		}
 		public void StopCoroutine(string methodName) { Host.StopRoutines(this, methodName); }
+		public void StopCoroutine(Coroutine routine) { routine.done = true; }
 		public void StopAllCoroutines() { Host.StopRoutines(this, null); }
 		public void Invoke(string methodName, float time) { Host.AddInvoke(this, methodName, time); }
 	}
