@@ -172,7 +172,7 @@ public class GUICallbacks : MonoBehaviour {
 		if(PatternSystem.instance.GetLoadingComplete())
 		{	
 			ShopCharacter.instance.buying = true;
-			Bridge.buyProduct("com.alletro.cartoonhorseriding.noads");
+			Bridge.buyProduct(AppEventHandler.NoAdsId);
 		}
 	}
 	
@@ -213,7 +213,7 @@ public class GUICallbacks : MonoBehaviour {
 		if(PatternSystem.instance.GetLoadingComplete()) 
 		{	
 			if(AppEventHandler.IsPlayerGameCenterAuthenticated()){
-				Bridge.showLeaderboard("LEADERBOARD_ID");
+				Bridge.showLeaderboard(AppEventHandler.LeaderboardId);
 			} else {
 				Dialog dialog2 = Dialog.Create(Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_44"), Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_45"),  Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_50"),Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_51")); 	
 				dialog2.OnComplete += OnDialogComplete; 
@@ -358,7 +358,7 @@ public class GUICallbacks : MonoBehaviour {
 			GameController.instace.PauseSaveMeCountDown();
 			int bill = GameData.LoadBill() + GameAttribute.gameAttribute.bill;
 			int compl = GameController.instace.GetSaveMeCost() - bill;
-			string[] packageName = {"com.alletro.cartoonhorseriding.bunchofhorseshoes", "com.alletro.cartoonhorseriding.heapofhorseshoes", "com.alletro.cartoonhorseriding.crateofhorseshoes"};
+			string[] packageName = {AppEventHandler.BunchOfNutsId, AppEventHandler.HeapOfNutsId, AppEventHandler.CrateOfNutsId};
 			for(int i = 0; i < packageName.Length; i++){
 				if(bill + ShopCharacter.instance.buyBillsAmount[i] >= GameController.instace.GetSaveMeCost()){
 					if(Bridge.IsStoreLoaded && Bridge.IsConnected){
@@ -457,7 +457,7 @@ public class GUICallbacks : MonoBehaviour {
 		if(PatternSystem.instance.GetLoadingComplete()) 
 		{
 			ShopCharacter.instance.buying = true;
-			Bridge.buyProduct("com.alletro.cartoonhorseriding.doublecoins");
+			Bridge.buyProduct(AppEventHandler.DoubleCoinsId);
 		} 
 	}
 	
@@ -467,11 +467,11 @@ public class GUICallbacks : MonoBehaviour {
 		{
 			ShopCharacter.instance.buying = true;
 			if(UIButton.current.gameObject == GUIControllerGP.instance.buyCoinsButtons[0])
-				Bridge.buyProduct("com.alletro.cartoonhorseriding.stackofcoins");
+				Bridge.buyProduct(AppEventHandler.StackOfCoinsId);
 			else if(UIButton.current.gameObject == GUIControllerGP.instance.buyCoinsButtons[1])
-				Bridge.buyProduct("com.alletro.cartonhorseriding.pileofcoins");
+				Bridge.buyProduct(AppEventHandler.PileOfCoinsId);
 			else if (UIButton.current.gameObject == GUIControllerGP.instance.buyCoinsButtons[2])
-				Bridge.buyProduct("com.alletro.cartoonhorseriding.vaultofcoins");
+				Bridge.buyProduct(AppEventHandler.VaultOfCoinsId);
 		} 
 	}
 	
@@ -481,11 +481,11 @@ public class GUICallbacks : MonoBehaviour {
 		{
 			ShopCharacter.instance.buying = true;
 			if(UIButton.current.gameObject == GUIControllerGP.instance.buyBillsButtons[0])
-				Bridge.buyProduct("com.alletro.cartoonhorseriding.bunchofhorseshoes");
+				Bridge.buyProduct(AppEventHandler.BunchOfNutsId);
 			else if(UIButton.current.gameObject == GUIControllerGP.instance.buyBillsButtons[1])
-				Bridge.buyProduct("com.alletro.cartoonhorseriding.heapofhorseshoes");
+				Bridge.buyProduct(AppEventHandler.HeapOfNutsId);
 			else if (UIButton.current.gameObject == GUIControllerGP.instance.buyBillsButtons[2])
-				Bridge.buyProduct("com.alletro.cartoonhorseriding.crateofhorseshoes");
+				Bridge.buyProduct(AppEventHandler.CrateOfNutsId);
 		} 
 	}
 	

@@ -511,9 +511,9 @@ public class ShopCharacter : MonoBehaviour
 	private void AskForCoinsPackage(int price)
 	{
 		int lackCoins = price - GameData.LoadCoin();
-		string[] packs = {"com.alletro.cartoonhorseriding.stackofcoins", 
-			"com.alletro.cartonhorseriding.pileofcoins", 
-			"com.alletro.cartoonhorseriding.vaultofcoins"
+		string[] packs = {AppEventHandler.StackOfCoinsId, 
+			AppEventHandler.PileOfCoinsId, 
+			AppEventHandler.VaultOfCoinsId
 		};
 
 		//SEE WICH PACK IS ENOUGH TO AFFORD THE ITEM
@@ -547,9 +547,9 @@ public class ShopCharacter : MonoBehaviour
 	private void AskForBillsPackage(int price)
 	{
 		int lackBills = price - GameData.LoadBill();
-		string[] packs = {"com.alletro.cartoonhorseriding.bunchofhorseshoes", 
-			"com.alletro.cartoonhorseriding.heapofhorseshoes", 
-			"com.alletro.cartoonhorseriding.crateofhorseshoes"
+		string[] packs = {AppEventHandler.BunchOfNutsId, 
+			AppEventHandler.HeapOfNutsId, 
+			AppEventHandler.CrateOfNutsId
 		};
 
 		//SEE WICH PACK IS ENOUGH TO AFFORD THE ITEM
@@ -1544,8 +1544,8 @@ public class ShopCharacter : MonoBehaviour
 		if (Application.platform == RuntimePlatform.Android)
 		{
 			if (AlleTro.Bridge.IsConnected && AlleTro.Bridge.IsStoreLoaded){			
-				GUIControllerGP.instance.noAdsShop.text = AlleTro.Bridge.getProductLocalizedPrice("com.alletro.cartoonhorseriding.noads");
-				GUIControllerGP.instance.noAdsBuyCoins.text = AlleTro.Bridge.getProductLocalizedPrice("com.alletro.cartoonhorseriding.noads");	
+				GUIControllerGP.instance.noAdsShop.text = AlleTro.Bridge.getProductLocalizedPrice(AppEventHandler.NoAdsId);
+				GUIControllerGP.instance.noAdsBuyCoins.text = AlleTro.Bridge.getProductLocalizedPrice(AppEventHandler.NoAdsId);	
 			}
 			else{	
 				AlleTro.Bridge.loadStore();
@@ -1589,8 +1589,8 @@ public class ShopCharacter : MonoBehaviour
 		if (Application.platform == RuntimePlatform.Android)
 		{
 			if (AlleTro.Bridge.IsConnected && AlleTro.Bridge.IsStoreLoaded){			
-				GUIControllerGP.instance.coinsx2Shop.text = AlleTro.Bridge.getProductLocalizedPrice("com.alletro.cartoonhorseriding.doublecoins");
-				GUIControllerGP.instance.coinsx2BuyCoins.text = AlleTro.Bridge.getProductLocalizedPrice("com.alletro.cartoonhorseriding.doublecoins");	
+				GUIControllerGP.instance.coinsx2Shop.text = AlleTro.Bridge.getProductLocalizedPrice(AppEventHandler.DoubleCoinsId);
+				GUIControllerGP.instance.coinsx2BuyCoins.text = AlleTro.Bridge.getProductLocalizedPrice(AppEventHandler.DoubleCoinsId);	
 			}
 			else{	
 				AlleTro.Bridge.loadStore();
@@ -1606,13 +1606,13 @@ public class ShopCharacter : MonoBehaviour
 	{
 		SoundManager.instance.PlayingSound("BuyClic");
 		int coins = 0;
-		if (packId == ("com.alletro.cartoonhorseriding.stackofcoins")){
+		if (packId == AppEventHandler.StackOfCoinsId){
 			coins = buyCoinsAmount[0];
 		}
-		else if (packId == ("com.alletro.cartonhorseriding.pileofcoins")){
+		else if (packId == AppEventHandler.PileOfCoinsId){
 			coins = buyCoinsAmount[1];
 		}
-		else if (packId == ("com.alletro.cartoonhorseriding.vaultofcoins")){
+		else if (packId == AppEventHandler.VaultOfCoinsId){
 			coins = buyCoinsAmount[2];
 		}
 
@@ -1623,13 +1623,13 @@ public class ShopCharacter : MonoBehaviour
 	{
 		SoundManager.instance.PlayingSound("BuyClic");
 		int bills = 0;
-		if (packId == ("com.alletro.cartoonhorseriding.bunchofhorseshoes")){
+		if (packId == AppEventHandler.BunchOfNutsId){
 			bills = buyBillsAmount[0];
 		}
-		else if (packId == ("com.alletro.cartoonhorseriding.heapofhorseshoes")){
+		else if (packId == AppEventHandler.HeapOfNutsId){
 			bills = buyBillsAmount[1];
 		}
-		else if (packId == ("com.alletro.cartoonhorseriding.crateofhorseshoes")){
+		else if (packId == AppEventHandler.CrateOfNutsId){
 			bills = buyBillsAmount[2];
 		}
 		
@@ -1653,32 +1653,32 @@ public class ShopCharacter : MonoBehaviour
 
 		GUIControllerGP.instance.ShowCarCost(false);
 		
-		if (packId == ("com.alletro.cartoonhorseridng.thirdplayer"))
+		if (packId == AppEventHandler.ThirdPlayerId)
 		{
 			players[2].isUnLock = true;
 			GameData.SaveUnlockCar(true, 2);
 		}
-		else if (packId == ("com.alletro.cartoonhorseridng.fourthplayer"))
+		else if (packId == AppEventHandler.FourthPlayerId)
 		{
 			players[3].isUnLock = true;
 			GameData.SaveUnlockCar(true, 3);
 		}
-		else if (packId == ("com.alletro.cartoonhorseridng.fiveplayer"))
+		else if (packId == AppEventHandler.FivePlayerId)
 		{
 			players[4].isUnLock = true;
 			GameData.SaveUnlockCar(true, 4);
 		}
-		else if (packId == ("com.alletro.cartoonhorseridng.sixplayer"))
+		else if (packId == AppEventHandler.SixPlayerId)
 		{
 			players[5].isUnLock = true;
 			GameData.SaveUnlockCar(true, 5);
 		}
-		else if (packId == ("com.alletro.cartoonhorseridng.sevenplayer"))
+		else if (packId == AppEventHandler.SevenPlayerId)
 		{
 			players[6].isUnLock = true;
 			GameData.SaveUnlockCar(true, 6);
 		}
-		else if (packId == ("com.alletro.cartoonhorseridng.eightplayer"))
+		else if (packId == AppEventHandler.EightPlayerId)
 		{
 			players[7].isUnLock = true;
 			GameData.SaveUnlockCar(true, 7);
