@@ -20,7 +20,7 @@ public class GUIFont: MonoBehaviour {
     private void Init() {
         if (init == false) {
             init = true;
-            label = base.GetComponent<UILabel>();
+            label = GetComponent<UILabel>();
         }
     }
 

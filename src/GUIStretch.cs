@@ -49,7 +49,7 @@ public class GUIStretch: MonoBehaviour {
 
             stretch.runOnlyOnce = false;
 
-            anchor = base.GetComponent<UIAnchor>();
+            anchor = GetComponent<UIAnchor>();
             if (anchor != null) {
                 anchorOnce = anchor.runOnlyOnce;
                 anchor.runOnlyOnce = false;

@@ -525,10 +525,10 @@ public class ShopCharacter : MonoBehaviour
 				{
 					AlleTro.Dialog resultDialog = AlleTro.Dialog.Create
 						(
-							Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_03", null),
-							Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_04", null) + lackCoins.ToString() + Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_05", null) +
-							Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_06", null) + buyCoinsAmount[i].ToString() + Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_07", null) + AlleTro.Bridge.getProductLocalizedPrice(packs[i]) + Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_08", null),
-							Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_01", null), Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_02", null)
+							Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_03"),
+							Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_04") + lackCoins.ToString() + Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_05") +
+							Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_06") + buyCoinsAmount[i].ToString() + Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_07") + AlleTro.Bridge.getProductLocalizedPrice(packs[i]) + Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_08"),
+							Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_01"), Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_02")
 						);
 					GameData.SavePackageToBuy(packs[i]);
 					resultDialog.OnComplete += OnBuyMoreCoinsDialogComplete;
@@ -536,8 +536,8 @@ public class ShopCharacter : MonoBehaviour
 				}
 				else{
 					AlleTro.Bridge.loadStore();
-					AlleTro.Bridge.showMessage(Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_15", null), Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_16", null) + lackCoins.ToString() + Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_17", null) + 
-						Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_18", null));
+					AlleTro.Bridge.showMessage(Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_15"), Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_16") + lackCoins.ToString() + Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_17") + 
+						Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_18"));
 					break;
 				}
 			}
@@ -561,10 +561,10 @@ public class ShopCharacter : MonoBehaviour
 				{
 					AlleTro.Dialog resultDialog = AlleTro.Dialog.Create
 						(
-							Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_09", null),
-							Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_10", null) + lackBills.ToString() + Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_11", null) +
-							Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_12", null) + buyBillsAmount[i].ToString() + Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_13", null) + AlleTro.Bridge.getProductLocalizedPrice(packs[i]) + Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_14", null),
-							Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_01", null), Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_02", null)
+							Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_09"),
+							Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_10") + lackBills.ToString() + Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_11") +
+							Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_12") + buyBillsAmount[i].ToString() + Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_13") + AlleTro.Bridge.getProductLocalizedPrice(packs[i]) + Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_14"),
+							Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_01"), Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_02")
 						);
 					GameData.SavePackageToBuy(packs[i]);
 					resultDialog.OnComplete += OnBuyMoreCoinsDialogComplete;
@@ -572,8 +572,8 @@ public class ShopCharacter : MonoBehaviour
 				}
 				else{
 					AlleTro.Bridge.loadStore();
-					AlleTro.Bridge.showMessage(Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_19", null), Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_20", null) + lackBills.ToString() + Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_21", null) + 
-						Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_22", null));
+					AlleTro.Bridge.showMessage(Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_19"), Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_20") + lackBills.ToString() + Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_21") + 
+						Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_22"));
 					break;
 				}
 			}
@@ -1717,7 +1717,7 @@ public class ShopCharacter : MonoBehaviour
 			}
 			else{
 				AlleTro.Bridge.fetchHZIncentivizedAd("free-coins");
-				AlleTro.Bridge.showMessage(Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_27", null), Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_28", null));
+				AlleTro.Bridge.showMessage(Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_27"), Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_28"));
 			}
 		}
 		//GIVE THE COINS
@@ -1743,7 +1743,7 @@ public class ShopCharacter : MonoBehaviour
 			}
 			else{
 				AlleTro.Bridge.fetchHZIncentivizedAd("save-me");
-				AlleTro.Bridge.showMessage(Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_27", null), Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_28", null));
+				AlleTro.Bridge.showMessage(Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_27"), Missions.instance.GetLanguageSource().GetTermTranslation("TEXTOS/TEXTO_28"));
 			}
 		}
 		else
