@@ -77,9 +77,9 @@ public class Controller : MonoBehaviour {
 		ga.ScoreAdd(metres, "");
 
 		if (timeMagnet > 0) {
-			foreach (GameObject pattern in PatternSystem.instance.patterns) {
-				foreach (Item item in pattern.GetComponentsInChildren<Item>()) {
-					if (item.typeItem == Item.TypeItem.Coin && Vector3.Distance(item.transform.position, pos) <= magnetRadius) {
+			foreach (Item[] patternItems in PatternSystem.instance.GetItems()) {
+				foreach (Item item in patternItems) {
+					if (item.gameObject.activeInHierarchy && item.typeItem == Item.TypeItem.Coin && Vector3.Distance(item.transform.position, pos) <= magnetRadius) {
 						Touch(item, null);
 					}
 				}

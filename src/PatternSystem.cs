@@ -66,6 +66,11 @@ public class PatternSystem : MonoBehaviour {
 		return loadingPercent;
 	}
 
+	// the items of every pattern, collected once as each pattern loads
+	public Item[][] GetItems() {
+		return items;
+	}
+
 	public bool GetLoadingComplete() {
 		return loadingPercent >= 100f;
 	}
